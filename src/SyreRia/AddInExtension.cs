@@ -39,6 +39,12 @@ namespace SyreRia
             
         }
 
+        private void WireDocumentEvents()
+        {
+            ArcMap.Events.OpenDocument += OnOpenDocument;
+            ((IApplicationStatusEvents_Event)ArcMap.Application).Initialized += OnInitialized;
+        }
+
         private void OnOpenDocument()
         {
             LoadCustomMainMenu();

@@ -1,4 +1,3 @@
-using ESRI.ArcGIS.Controls;
 using ESRI.ArcGIS.Desktop.AddIns;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Editor;
@@ -8,7 +7,6 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using SyreRia.service;
-using ESRI.ArcGIS.SystemUI;
 using System.IO.Compression;
 using ESRI.ArcGIS.Framework;
 using SyreRia.ui;

@@ -1,5 +1,3 @@
-using ESRI.ArcGIS.ADF.CATIDs;
-using ESRI.ArcGIS.Controls;
 using ESRI.ArcGIS.Editor;
 using ESRI.ArcGIS.Framework;
 using ESRI.ArcGIS.Geodatabase;
