@@ -4,8 +4,8 @@ namespace SyreRia
 {
     public class ConfigProps
     {
-        public const string API_URL = "https://webmaps.belrilio.example/belrilio";
-        public const string UPLOAD_O_MATIC_URL = "https://upload-o-matic.belrilio.example";
+        public static string API_URL => Environment.GetEnvironmentVariable("BELRILIO_API_URL") ?? "https://webmaps.belrilio.example/belrilio";
+        public static string UPLOAD_O_MATIC_URL => Environment.GetEnvironmentVariable("BELRILIO_UPLOAD_URL") ?? "https://upload-o-matic.belrilio.example";
 
         /// <summary>
         /// Reads the saved user settings and builds an Authentication object.

@@ -17,7 +17,7 @@ namespace SyreRia.service
            
             var data = new {username, password};
             string encoded = JsonConvert.SerializeObject(data);
-            string result = client.UploadString("https://webmaps.mapservice.example/maps/authenticate", "POST", encoded);
+            string result = client.UploadString(ConfigProps.API_URL + "/authenticate", "POST", encoded);
             
             var resultMap = JsonConvert.DeserializeObject<Dictionary<String, String>>(result);
             

@@ -19,7 +19,7 @@ namespace SyreRia.service
         {
             using (var client = HttpClientBuilder.AuthenticatedClient(auth))
             {
-                string url = "https://webmaps.mapservice.example/maps/rest/importjobs/" +
+                string url = ConfigProps.API_URL + "/rest/importjobs/" +
                              ids.Select(a => a.ToString())
                                  .Aggregate((i, j) => i + "," + j);
                 string result = client.DownloadString(url);

@@ -22,7 +22,7 @@ namespace SyreRia.service
         {
             using (WebClient client = HttpClientBuilder.AuthenticatedClient(auth))
             {
-                client.UploadFileAsync(new Uri("https://uploads.example/upload-layer"), layer.FilePath);
+                client.UploadFileAsync(new Uri(ConfigProps.UPLOAD_O_MATIC_URL + "/upload-layer"), layer.FilePath);
                 client.UploadProgressChanged += onProgressChanged;
                 client.UploadFileCompleted += onComplete;
             }
@@ -33,7 +33,7 @@ namespace SyreRia.service
         {
             using (WebClient client = HttpClientBuilder.AuthenticatedClient(auth))
             {
-                var builder = new UriBuilder("https://webmaps.example/belrilio/import/create-layer-preupload.action?");
+                var builder = new UriBuilder(ConfigProps.API_URL + "/import/create-layer-preupload.action?");
                 var query = HttpUtility.ParseQueryString(string.Empty);
                 query["layerName"] = layer.Name;
                 query["layerType"] = layer.Type;
@@ -54,7 +54,7 @@ namespace SyreRia.service
         {
             using (WebClient client = HttpClientBuilder.AuthenticatedClient(auth))
             {
-                return client.DownloadString("https://webmaps.example/belrilio/rest/belriliolayers/" + id);
+                return client.DownloadString(ConfigProps.API_URL + "/rest/belriliolayers/" + id);
             }
         }
     }
