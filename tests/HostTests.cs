@@ -29,6 +29,7 @@ public class HostTests
     public void AddInLoadsOpensTheWindowOnFirstStartAndItsMenuOpensIt()
     {
         Settings.Default.firstLoad = true;
+        Settings.Default.authToken = "";
         Settings.Default.Save();
         using (ArcMapApplication first = Start())
         {

@@ -1,5 +1,5 @@
 // A small working replacement of the BelriLio server, which can't be had here: log-in, layer uploads, their
-// import jobs, layers and web maps, on 127.0.0.1 only. It keeps what it is sent in its data folder.
+// import jobs, layers and web maps, on 127.0.0.1 only. It keeps what it is sent, and its log-ins, in its data folder.
 // Usage: BelriLioServer.exe PORT DATA_FOLDER USER:PASSWORD [USER:PASSWORD…]
 using System;
 using System.Collections.Generic;
@@ -21,7 +21,8 @@ namespace BelriLioServer
         private readonly HttpListener listener = new HttpListener();
         private readonly string dataFolder;
         private readonly Dictionary<string, string> passwords;
-        private readonly Dictionary<string, string> csrfTokens = new Dictionary<string, string>();
+        private readonly string sessionsFile;
+        private readonly Dictionary<string, string> csrfTokens;
         private readonly Dictionary<string, string> uploads = new Dictionary<string, string>();
         private readonly Dictionary<long, JObject> jobs = new Dictionary<long, JObject>();
         private readonly Dictionary<long, JObject> layers = new Dictionary<long, JObject>();
@@ -29,6 +30,9 @@ namespace BelriLioServer
         public Server(int port, string dataFolder, IEnumerable<string> users)
         {
             this.dataFolder = dataFolder;
+            Directory.CreateDirectory(dataFolder);
+            sessionsFile = Path.Combine(dataFolder, "sessions.json");
+            csrfTokens = File.Exists(sessionsFile) ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(sessionsFile)) : new Dictionary<string, string>();
             passwords = users.Select(u => u.Split(new[] { ':' }, 2)).ToDictionary(u => u[0], u => u[1]);
             listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
         }
@@ -69,6 +73,7 @@ namespace BelriLioServer
             context.Response.ContentType = "application/json";
             context.Response.OutputStream.Write(body, 0, body.Length);
             context.Response.Close();
+            Console.WriteLine(context.Request.HttpMethod + " " + context.Request.Url.AbsolutePath + " " + context.Response.StatusCode);
         }
 
         private static string NewToken()
@@ -87,6 +92,7 @@ namespace BelriLioServer
                     throw new HttpError(401, "Wrong user name or password");
                 string token = NewToken(), csrfToken = NewToken();
                 csrfTokens[token] = csrfToken;
+                File.WriteAllText(sessionsFile, JsonConvert.SerializeObject(csrfTokens));
                 response.AddHeader("Set-Cookie", "CSRF-TOKEN=" + csrfToken + "; Path=/");
                 return new { token };
             }

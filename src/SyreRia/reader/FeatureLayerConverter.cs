@@ -55,14 +55,14 @@ namespace SyreRia.reader
     
             var results = new SyreRia.model.Layer();
             results.Name = featureLayer.Name;
-            results.FilePath = TempPath() + "\\" + featureLayer.Name + ".zip";
+            results.FilePath = Path.Combine(TempPath(), featureLayer.Name + ".zip");
             results.FeatureCount = 1;
 
             using (ZipFile zip = new ZipFile())
             {
                 foreach (string ext in  GeoUtils.SHAPE_FILE_EXTENSIONS)
                 {
-                    String file = tempPath + "\\" + ds.Name + ext;
+                    String file = Path.Combine(tempPath, ds.Name + ext);
                     if (File.Exists(file))
                     {
                         System.Console.WriteLine(file);
@@ -81,7 +81,7 @@ namespace SyreRia.reader
             var results = new SyreRia.model.Layer();
             results.Name = featureLayer.Name;
             
-            String tempFile = TempPath() + "\\" + featureLayer.Name + ".geojson";
+            String tempFile = Path.Combine(TempPath(), featureLayer.Name + ".geojson");
             
             int count = 0;
             GeoJsonWriter writer = null;
@@ -213,7 +213,7 @@ namespace SyreRia.reader
         {
          
         
-            return Path.GetTempPath() + "\\tmp-belrilio-arcgis";
+            return Path.Combine(Path.GetTempPath(), "tmp-belrilio-arcgis");
         }
     }
 }
