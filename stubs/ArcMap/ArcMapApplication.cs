@@ -70,7 +70,7 @@ namespace ArcMapStandIn
             Initialized?.Invoke();
         }
 
-        internal XElement Find(string kind, string id)
+        internal XElement ManifestElement(string kind, string id)
         {
             return arcMapPart.Descendants(ns + kind).Single(e => (string)e.Attribute("id") == id);
         }
@@ -96,7 +96,7 @@ namespace ArcMapStandIn
             string windowId = (string)id.Value;
             if (!DockableWindows.TryGetValue(windowId, out DockWindow window))
             {
-                object addIn = Create(Find("DockableWindow", windowId));
+                object addIn = Create(ManifestElement("DockableWindow", windowId));
                 typeof(DockableWindow).GetProperty("Hook", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(addIn, this);
                 Control control = Control.FromHandle((IntPtr)Call(typeof(DockableWindow), addIn, "OnCreateChild"));
                 control.Dock = DockStyle.Right;
@@ -138,11 +138,11 @@ namespace ArcMapStandIn
 
         public ICommandItem Add(UID id)
         {
-            XElement menu = app.Find("Menu", (string)id.Value);
+            XElement menu = app.ManifestElement("Menu", (string)id.Value);
             var menuItem = new ToolStripMenuItem((string)menu.Attribute("caption")) { Name = (string)id.Value };
             foreach (XElement item in menu.Descendants().Where(e => e.Attribute("refID") != null))
             {
-                XElement button = app.Find("Button", (string)item.Attribute("refID"));
+                XElement button = app.ManifestElement("Button", (string)item.Attribute("refID"));
                 object command = null;
                 menuItem.DropDownItems.Add((string)button.Attribute("caption"), null, (sender, e) =>
                     ArcMapApplication.Call(typeof(ESRI.ArcGIS.Desktop.AddIns.Button), command = command ?? app.Create(button), "OnClick"));
