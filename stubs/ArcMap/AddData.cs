@@ -53,9 +53,10 @@ namespace ArcMapStandIn
         private static FeatureLayer ReadGeoJson(string file, string name, Map map)
         {
             JArray features = (JArray)JObject.Parse(File.ReadAllText(file))["features"];
+            string[] fields = { "OBJECTID", "Shape" };
             List<string> properties = features.SelectMany(f => f["properties"] is JObject p ? p.Properties() : Enumerable.Empty<JProperty>())
-                .Select(p => p.Name).Distinct().ToList();
-            var featureClass = new FeatureClass(new[] { "OBJECTID", "Shape" }.Concat(properties).ToArray()) { Name = name };
+                .Select(p => p.Name).Except(fields, StringComparer.OrdinalIgnoreCase).ToList();
+            var featureClass = new FeatureClass(fields.Concat(properties).ToArray()) { Name = name };
             esriGeometryType type = esriGeometryType.esriGeometryPoint;
             foreach (JToken feature in features)
             {
@@ -83,7 +84,9 @@ namespace ArcMapStandIn
                 case "Point": return ToPoint(coordinates);
                 case "MultiPoint": return AddPoints(new Multipoint(), coordinates);
                 case "LineString": return AddPoints(new Polyline(), coordinates);
-                case "Polygon": return AddPoints(new Polygon(), coordinates[0]);
+                case "MultiLineString": return AddPoints(new Polyline(), coordinates.SelectMany(part => part));
+                case "Polygon": return AddPoints(new Polygon(), coordinates.SelectMany(ring => ring));
+                case "MultiPolygon": return AddPoints(new Polygon(), coordinates.SelectMany(polygon => polygon).SelectMany(ring => ring));
                 default: throw new NotSupportedException("GeoJSON geometry not supported: " + geometry["type"]);
             }
         }
@@ -93,7 +96,8 @@ namespace ArcMapStandIn
             return new Point { X = (double)position[0], Y = (double)position[1] };
         }
 
-        private static PointCollection AddPoints(PointCollection shape, JToken positions)
+        // a multi-part shape holds the points of all its parts and rings, as ArcObjects' point collections do
+        private static PointCollection AddPoints(PointCollection shape, IEnumerable<JToken> positions)
         {
             foreach (JToken position in positions)
                 shape.AddPoint(ToPoint(position));
