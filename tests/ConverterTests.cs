@@ -8,6 +8,7 @@ using ESRI.ArcGIS.Geometry;
 using Newtonsoft.Json.Linq;
 using SyreRia.reader;
 using Xunit;
+using Path = ESRI.ArcGIS.Geometry.Path;
 
 public class ConverterTests
 {
@@ -18,30 +19,39 @@ public class ConverterTests
         return shape;
     }
 
+    private static T Parts<T>(T shape, params PointCollection[] parts) where T : Polycurve
+    {
+        foreach (PointCollection part in parts)
+            shape.AddGeometry(part);
+        return shape;
+    }
+
     [Fact]
     public void FeatureLayerNotAShapefileIsWrittenAsGeoJson()
     {
         var featureClass = new FeatureClass("OBJECTID", "Shape", "name");
         featureClass.Features.Add(new Feature(1, new Point { X = 10, Y = 50 }, "a"));
         featureClass.Features.Add(new Feature(2, Shape(new Multipoint(), 1, 2, 3, 4), "b"));
-        featureClass.Features.Add(new Feature(3, Shape(new Polyline(), 0, 0, 1, 1), "c"));
+        featureClass.Features.Add(new Feature(3, Parts(new Polyline(), Shape(new Path(), 0, 0, 1, 1), Shape(new Path(), 5, 5, 6, 6)), "c"));
         featureClass.Features.Add(new Feature(4, null, "no shape"));
-        featureClass.Features.Add(new Feature(5, Shape(new Polygon(), 0, 0, 1, 0, 1, 1), "d"));
+        featureClass.Features.Add(new Feature(5, Parts(new Polygon(), Shape(new Ring { IsExterior = true }, 0, 0, 4, 0, 4, 4), Shape(new Ring(), 2, 1, 3, 1, 3, 2)), "d"));
+        featureClass.Features.Add(new Feature(6, Parts(new Polygon(), Shape(new Ring { IsExterior = true }, 0, 0, 1, 0, 1, 1), Shape(new Ring { IsExterior = true }, 5, 5, 6, 5, 6, 6)), "e"));
         var layer = new FeatureLayer { Name = "things", FeatureClass = featureClass, DataSourceType = "File Geodatabase Feature Class",
             Renderer = new SimpleRenderer { Symbol = new SimpleMarkerSymbol { Color = Rgb(0, 0, 0), Size = 4 } } };
 
         var result = new FeatureLayerConverter().Read(layer);
 
-        Assert.Equal(4, result.FeatureCount);
+        Assert.Equal(5, result.FeatureCount);
         Assert.Equal("circle", (string)JObject.Parse(result.Style)["layers"][0]["type"]);
         var features = (JArray)JObject.Parse(File.ReadAllText(result.FilePath))["features"];
-        Assert.Equal(new[] { "1", "2", "3", "5" }, features.Select(f => (string)f["id"]));
+        Assert.Equal(new[] { "1", "2", "3", "5", "6" }, features.Select(f => (string)f["id"]));
         Assert.Equal("a", (string)features[0]["properties"]["name"]);
         Assert.Null(features[0]["properties"]["Shape"]);
         Assert.Equal("{\"type\":\"Point\",\"coordinates\":[10.0,50.0]}", features[0]["geometry"].ToString(Newtonsoft.Json.Formatting.None));
         Assert.Equal("[[1.0,2.0],[3.0,4.0]]", features[1]["geometry"]["coordinates"].ToString(Newtonsoft.Json.Formatting.None));
-        Assert.Equal("MultiLineString", (string)features[2]["geometry"]["type"]);
-        Assert.Equal("[[[0.0,0.0],[1.0,0.0],[1.0,1.0],[0.0,0.0]]]", features[3]["geometry"]["coordinates"].ToString(Newtonsoft.Json.Formatting.None));
+        Assert.Equal("{\"type\":\"MultiLineString\",\"coordinates\":[[[0.0,0.0],[1.0,1.0]],[[5.0,5.0],[6.0,6.0]]]}", features[2]["geometry"].ToString(Newtonsoft.Json.Formatting.None));
+        Assert.Equal("{\"type\":\"Polygon\",\"coordinates\":[[[0.0,0.0],[4.0,0.0],[4.0,4.0],[0.0,0.0]],[[2.0,1.0],[3.0,1.0],[3.0,2.0],[2.0,1.0]]]}", features[3]["geometry"].ToString(Newtonsoft.Json.Formatting.None));
+        Assert.Equal("{\"type\":\"MultiPolygon\",\"coordinates\":[[[[0.0,0.0],[1.0,0.0],[1.0,1.0],[0.0,0.0]]],[[[5.0,5.0],[6.0,5.0],[6.0,6.0],[5.0,5.0]]]]}", features[4]["geometry"].ToString(Newtonsoft.Json.Formatting.None));
     }
 
     private static IColor Rgb(int r, int g, int b)

@@ -49,4 +49,28 @@ public class UploadTests
         // one job is answered as an object, several as an array
         Assert.Equal("COMPLETED", new ImportJobService(auth).FindJobs(new List<long> { 1 }).Single().status);
     }
+
+    [Fact]
+    public void UploadTheServerRefusesEndsWithAnError()
+    {
+        TestServer.LogIn("demo", "secret").Dispose();
+        Authentication auth = ConfigProps.GetSavedAuth();
+        auth.Token = "a session the server no longer holds";
+        string data = Path.Combine(Path.GetDirectoryName(typeof(UploadTests).Assembly.Location), "data");
+        ImportStatus status = ImportStatus.Pending;
+        string error = null;
+        var importService = new ImportService(auth)
+        {
+            OnProgress = (message, layer) => { },
+            OnCompleted = (message, result) => { error = message; status = result; },
+        };
+
+        using (var app = new ArcMapApplication(new[] { Path.Combine(data, "roads.geojson") }))
+            importService.ImportArcgisMap(app.MxDocument);
+
+        for (DateTime end = DateTime.Now.AddSeconds(30); status == ImportStatus.Pending && DateTime.Now < end; Thread.Sleep(50))
+            Application.DoEvents();
+        Assert.Equal(ImportStatus.Error, status);
+        Assert.Contains("401", error);
+    }
 }

@@ -10,6 +10,7 @@ using ESRI.ArcGIS.Display;
 using ESRI.ArcGIS.Geodatabase;
 using ESRI.ArcGIS.Geometry;
 using Newtonsoft.Json.Linq;
+using Path = System.IO.Path;
 
 namespace ArcMapStandIn
 {
@@ -83,10 +84,10 @@ namespace ArcMapStandIn
             {
                 case "Point": return ToPoint(coordinates);
                 case "MultiPoint": return AddPoints(new Multipoint(), coordinates);
-                case "LineString": return AddPoints(new Polyline(), coordinates);
-                case "MultiLineString": return AddPoints(new Polyline(), coordinates.SelectMany(part => part));
-                case "Polygon": return AddPoints(new Polygon(), coordinates.SelectMany(ring => ring));
-                case "MultiPolygon": return AddPoints(new Polygon(), coordinates.SelectMany(polygon => polygon).SelectMany(ring => ring));
+                case "LineString": return AddPaths(new[] { coordinates });
+                case "MultiLineString": return AddPaths(coordinates);
+                case "Polygon": return AddRings(new Polygon(), coordinates);
+                case "MultiPolygon": return coordinates.Aggregate(new Polygon(), AddRings);
                 default: throw new NotSupportedException("GeoJSON geometry not supported: " + geometry["type"]);
             }
         }
@@ -96,7 +97,22 @@ namespace ArcMapStandIn
             return new Point { X = (double)position[0], Y = (double)position[1] };
         }
 
-        // a multi-part shape holds the points of all its parts and rings, as ArcObjects' point collections do
+        private static Polyline AddPaths(IEnumerable<JToken> paths)
+        {
+            var polyline = new Polyline();
+            foreach (JToken path in paths)
+                polyline.AddGeometry(AddPoints(new ESRI.ArcGIS.Geometry.Path(), path));
+            return polyline;
+        }
+
+        // a GeoJSON polygon's first ring is its exterior, the others its holes
+        private static Polygon AddRings(Polygon polygon, JToken rings)
+        {
+            foreach (JToken ring in rings)
+                polygon.AddGeometry(AddPoints(new Ring { IsExterior = ring == rings.First() }, ring));
+            return polygon;
+        }
+
         private static PointCollection AddPoints(PointCollection shape, IEnumerable<JToken> positions)
         {
             foreach (JToken position in positions)

@@ -10,6 +10,8 @@ namespace ESRI.ArcGIS.Geometry
         esriGeometryMultipoint = 2,
         esriGeometryPolyline = 3,
         esriGeometryPolygon = 4,
+        esriGeometryPath = 6,
+        esriGeometryRing = 11,
     }
 
     public interface IGeometry
@@ -58,7 +60,52 @@ namespace ESRI.ArcGIS.Geometry
         public override esriGeometryType GeometryType { get { return esriGeometryType.esriGeometryMultipoint; } }
     }
 
-    public class Polyline : PointCollection
+    public interface IGeometryCollection
+    {
+        int GeometryCount { get; }
+
+        IGeometry get_Geometry(int index);
+
+        void AddGeometry(IGeometry part);
+    }
+
+    // a polyline's paths or a polygon's rings; as a point collection it holds the points of all its parts
+    public abstract class Polycurve : PointCollection, IGeometryCollection
+    {
+        private readonly List<IGeometry> parts = new List<IGeometry>();
+
+        public int GeometryCount { get { return parts.Count; } }
+
+        public IGeometry get_Geometry(int index) { return parts[index]; }
+
+        public void AddGeometry(IGeometry part)
+        {
+            parts.Add(part);
+            var partPoints = (IPointCollection)part;
+            for (int i = 0; i < partPoints.PointCount; i++)
+                AddPoint(partPoints.get_Point(i));
+        }
+    }
+
+    public class Path : PointCollection
+    {
+        public override esriGeometryType GeometryType { get { return esriGeometryType.esriGeometryPath; } }
+    }
+
+    public interface IRing : IGeometry
+    {
+        bool IsExterior { get; }
+    }
+
+    // ArcObjects tells an exterior ring by its orientation; here whoever makes the ring says it
+    public class Ring : PointCollection, IRing
+    {
+        public override esriGeometryType GeometryType { get { return esriGeometryType.esriGeometryRing; } }
+
+        public bool IsExterior { get; set; }
+    }
+
+    public class Polyline : Polycurve
     {
         public override esriGeometryType GeometryType { get { return esriGeometryType.esriGeometryPolyline; } }
     }
@@ -68,7 +115,7 @@ namespace ESRI.ArcGIS.Geometry
         void Close();
     }
 
-    public class Polygon : PointCollection, IPolygon
+    public class Polygon : Polycurve, IPolygon
     {
         public override esriGeometryType GeometryType { get { return esriGeometryType.esriGeometryPolygon; } }
 

@@ -99,6 +99,14 @@ namespace GeoJSON.Net.Geometry
         public List<List<IPosition>> Coordinates { get; }
     }
 
+    public class MultiPolygon : GeoJSONObject, IGeometryObject
+    {
+        public MultiPolygon(List<Polygon> polygons) { Coordinates = polygons.Select(p => p.Coordinates).ToList(); }
+
+        [JsonProperty("coordinates")]
+        public List<List<List<IPosition>>> Coordinates { get; }
+    }
+
     public class MultiLineString : GeoJSONObject, IGeometryObject
     {
         public MultiLineString(List<LineString> lines) { Coordinates = lines.Select(l => l.Coordinates).ToList(); }

@@ -161,18 +161,30 @@ namespace SyreRia.reader
             switch (esriGeometry.GeometryType)
             {
                 case ESRI.ArcGIS.Geometry.esriGeometryType.esriGeometryPolygon:
-                    var polyPoints = ReadPointsAsPositions(esriGeometry);
-                    if (!polyPoints.Last().Equals(polyPoints.First()))
-                        polyPoints.Add(polyPoints.First());
-                    var polyLines = new List<LineString> {new LineString(polyPoints)};
-                    geometry = new Polygon(polyLines);
+                    // each exterior ring starts a polygon, and its interior rings follow it
+                    var polygonRings = new List<List<LineString>>();
+                    var rings = (ESRI.ArcGIS.Geometry.IGeometryCollection) esriGeometry;
+                    for (int i = 0; i < rings.GeometryCount; i++)
+                    {
+                        var polyPoints = ReadPointsAsPositions(rings.get_Geometry(i));
+                        if (!polyPoints.Last().Equals(polyPoints.First()))
+                            polyPoints.Add(polyPoints.First());
+                        if (((ESRI.ArcGIS.Geometry.IRing) rings.get_Geometry(i)).IsExterior)
+                            polygonRings.Add(new List<LineString>());
+                        polygonRings.Last().Add(new LineString(polyPoints));
+                    }
+                    var polygons = polygonRings.Select(polyLines => new Polygon(polyLines)).ToList();
+                    geometry = polygons.Count == 1 ? (IGeometryObject) polygons[0] : new MultiPolygon(polygons);
                     break;
                 case ESRI.ArcGIS.Geometry.esriGeometryType.esriGeometryMultipoint:
                     geometry = new MultiPoint(ReadPointCollection(esriGeometry));
                     break;
                 case ESRI.ArcGIS.Geometry.esriGeometryType.esriGeometryPolyline:
-                    var lineStringPoints = new LineString(ReadPointsAsPositions(esriGeometry));
-                    geometry = new MultiLineString(new List<LineString>() {lineStringPoints});
+                    var lineStrings = new List<LineString>();
+                    var paths = (ESRI.ArcGIS.Geometry.IGeometryCollection) esriGeometry;
+                    for (int i = 0; i < paths.GeometryCount; i++)
+                        lineStrings.Add(new LineString(ReadPointsAsPositions(paths.get_Geometry(i))));
+                    geometry = new MultiLineString(lineStrings);
                     break;
                 case ESRI.ArcGIS.Geometry.esriGeometryType.esriGeometryPoint:
                     ESRI.ArcGIS.Geometry.Point pt = (ESRI.ArcGIS.Geometry.Point) esriGeometry;

@@ -29,6 +29,7 @@ namespace SyreRia.service
         private List<model.Layer> pendingUploadLayers = new List<model.Layer>();
         private List<long> pendingJobIds = new List<long>();
         private List<long> allJobIds = new List<long>();
+        private Exception uploadError;
 
         public ImportService(Authentication auth)
         {
@@ -102,6 +103,8 @@ namespace SyreRia.service
             ImportJobService importJobService = new ImportJobService(auth);
             try
             {
+                if (uploadError != null)
+                    throw uploadError;
 
                 while (pendingJobIds.Count > 0)
                 {
@@ -139,21 +142,29 @@ namespace SyreRia.service
             {
                 LayerService layerService = new LayerService(auth);
 
-                var jsonData = Encoding.UTF8.GetString(e.Result);
-                var result = JsonConvert.DeserializeObject<Dictionary<string, string>>(jsonData);
-                layer.Type = result["layerType"];
-                string uploadDir = result["uploadDir"];
-                long jobId = layerService.StartImport(uploadDir, layer);
-                lock (pendingJobIds)
+                try
                 {
-                    pendingJobIds.Add(jobId);
-                    allJobIds.Add(jobId);
+                    var jsonData = Encoding.UTF8.GetString(e.Result);
+                    var result = JsonConvert.DeserializeObject<Dictionary<string, string>>(jsonData);
+                    layer.Type = result["layerType"];
+                    string uploadDir = result["uploadDir"];
+                    long jobId = layerService.StartImport(uploadDir, layer);
+                    lock (pendingJobIds)
+                    {
+                        pendingJobIds.Add(jobId);
+                        allJobIds.Add(jobId);
+                    }
+                    OnProgress.Invoke("Upload for layer \"" + layer.Name + "\" completed!", layer);
+                } catch (Exception ex)
+                {
+                    // a failed or cancelled upload fails the import, once the other uploads are done
+                    Console.WriteLine(ex);
+                    uploadError = ex.GetBaseException();
                 }
                 lock (pendingUploadLayers)
                 {
                     pendingUploadLayers.Remove(layer);
                 }
-                OnProgress.Invoke("Upload for layer \"" + layer.Name + "\" completed!", layer);
                 if (layer.FilePath.Contains("tmp-belrilio-arcgis") && File.Exists(layer.FilePath))
                     File.Delete(layer.FilePath);
             };
