@@ -18,7 +18,6 @@ namespace SyreRia.reader
             mapBoxMap.Name = doc.FocusMap.Name;
             mapBoxMap.Extent = ReadExtent(doc.ActiveView.Extent);
 
-            int layerCount = doc.FocusMap.LayerCount;
             IEnumLayer layers = doc.FocusMap.get_Layers(null, true);
             
             ILayer esriLayer = layers.Next();
@@ -41,7 +40,7 @@ namespace SyreRia.reader
                     else
                     {
                         RasterLayerConverter rasterConverter = new RasterLayerConverter();
-                        mapBoxMap.Layers.Add(rasterConverter.Read(((RasterLayer)esriLayer)));
+                        mapBoxMap.Layers.Add(rasterConverter.Read(rasterLayer));
                     }
                 }
                 else if (esriLayer is BasemapSubLayer)

@@ -39,7 +39,7 @@ namespace SyreRia.service
                 client.Headers.Add("Content-type", "application/json");
                 string json = JsonConvert.SerializeObject(serverMap);
                 Console.WriteLine(json);
-                var jsonResult = client.UploadString(ConfigProps.API_URL + "/rest/webmaps", "POST", json);
+                client.UploadString(ConfigProps.API_URL + "/rest/webmaps", "POST", json);
             }
         }
     }

@@ -61,8 +61,6 @@ namespace ESRI.ArcGIS.Carto
     {
         string Name { get; }
 
-        int LayerCount { get; }
-
         IEnumLayer get_Layers(UID layerType, bool recursive);
     }
 
@@ -78,8 +76,6 @@ namespace ESRI.ArcGIS.Carto
         public string Name { get; set; }
 
         public IEnvelope Extent { get; set; }
-
-        public int LayerCount { get { return layers.Count; } }
 
         public void AddLayer(ILayer layer)
         {
