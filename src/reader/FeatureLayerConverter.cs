@@ -51,7 +51,7 @@ namespace SyreRia.reader
         private SyreRia.model.Layer ReadFromRawFile(FeatureLayer featureLayer)
         {
             IDataset ds = featureLayer.FeatureClass as IDataset;
-            String tempPath = ds.Workspace.PathName;
+            String workspacePath = ds.Workspace.PathName;
     
             var results = new SyreRia.model.Layer();
             results.Name = featureLayer.Name;
@@ -62,7 +62,7 @@ namespace SyreRia.reader
             {
                 foreach (string ext in  GeoUtils.SHAPE_FILE_EXTENSIONS)
                 {
-                    String file = Path.Combine(tempPath, ds.Name + ext);
+                    String file = Path.Combine(workspacePath, ds.Name + ext);
                     if (File.Exists(file))
                     {
                         System.Console.WriteLine(file);

@@ -11,7 +11,7 @@ namespace SyreRia.service
 {
     public delegate void ImportProgressEvent(string message, model.Layer layer);
 
-    public delegate void ImportCompletedEvent(string url, ImportStatus status);
+    public delegate void ImportCompletedEvent(string message, ImportStatus status);
 
     public enum ImportStatus
     {

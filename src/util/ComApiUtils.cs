@@ -10,10 +10,10 @@ namespace SyreRia.util
         {
         
             IntPtr hUnk = Marshal.GetIUnknownForObject(comObj);
-            System.Reflection.Assembly flagsAssembly = System.Reflection.Assembly.GetAssembly(baseType);
-            Type[] interfaces = flagsAssembly.GetTypes();
-            String test = "\n";
-            foreach (var t in interfaces)
+            System.Reflection.Assembly typesAssembly = System.Reflection.Assembly.GetAssembly(baseType);
+            Type[] types = typesAssembly.GetTypes();
+            String typeNames = "\n";
+            foreach (var t in types)
             {
                 Guid guid = t.GUID;
                 if (!t.IsInterface || guid == Guid.Empty)
@@ -25,13 +25,13 @@ namespace SyreRia.util
                 if (ptr != System.IntPtr.Zero)
                 {
                     if (lastTypeOnly)
-                        test = t.FullName;
+                        typeNames = t.FullName;
                     else
-                        test += t.FullName + "\n";
+                        typeNames += t.FullName + "\n";
                 }
             }
 
-            return test;
+            return typeNames;
         }
 
         public static string FindComType(object comObj, Type baseType)
